@@ -1,0 +1,31 @@
+using Microsoft.Xna.Framework.Content;
+
+
+
+namespace Being
+{
+    /// <summary>
+    /// This class will be instantiated by the XNA Framework Content
+    /// Pipeline to read the specified data type from binary .xnb format.
+    /// 
+    /// Unlike the other Content Pipeline support classes, this should
+    /// be a part of your main game project, and not the Content Pipeline
+    /// Extension Library project.
+    /// </summary>
+    class BeeDataReader : ContentTypeReader<BeeData>
+    {
+        /// <summary>
+        /// Reads only the shared actor fields; bee data has nothing extra.
+        /// </summary>
+        protected override BeeData Read(ContentReader input, BeeData existingInstance)
+        {
+            BeeData beeData = new BeeData();
+
+            ActorDataReader.ReadActor(input, beeData);
+
+            return beeData;
+        }
+    }
+
+
+}

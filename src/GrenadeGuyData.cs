@@ -1,0 +1,9 @@
+namespace Being
+{
+    /// <summary>
+    /// GrenadeGuyData class.
+    /// </summary>
+    public class GrenadeGuyData : ActorData
+    {
+    }
+}

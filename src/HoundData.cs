@@ -1,0 +1,9 @@
+namespace Being
+{
+    /// <summary>
+    /// HoundData class.
+    /// </summary>
+    public class HoundData : ActorData
+    {
+    }
+}
