@@ -137,7 +137,7 @@ namespace Being
             graphicsDevice.Begin();
             // The background is left out while the screen transitions on.
             if (ScreenState != ScreenState.TransitionOn)
-                graphicsDevice.Draw(background, Vector2.Zero, new Color(255, 255, 255, TransitionAlpha));
+                graphicsDevice.Draw(background, Vector2.Zero, new Color(255, 255, 255, (int)TransitionAlpha));
 
 
             // draw all the visible lines

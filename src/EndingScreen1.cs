@@ -135,9 +135,9 @@ namespace Being
 
             // A white overlay is used for both the fade-in and the fade-out.
             if (ScreenState == ScreenState.TransitionOn)
-                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)(MathHelper.SmoothStep(0.0f, 255f, 2.0f * TransitionPosition))));
+                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)(MathHelper.SmoothStep(0.0f, 255f, 2.0f * TransitionPosition))));
             else if (ScreenState == ScreenState.TransitionOff)
-                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)(MathHelper.SmoothStep(0.0f, 255f, TransitionPosition))));
+                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)(MathHelper.SmoothStep(0.0f, 255f, TransitionPosition))));
 
             BeingGlobals.spriteBatch.End();
 

@@ -89,9 +89,9 @@ namespace Being
             // A white overlay whose alpha runs from 255 at TransitionPosition 0.5 to 0 at 0, so
             // the scene fades in out of white. The overlay is hard-coded to 1280x720.
             if (ScreenState == ScreenState.TransitionOn)
-                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)(MathHelper.SmoothStep(0.0f, 255f, 2.0f * TransitionPosition))));
+                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)(MathHelper.SmoothStep(0.0f, 255f, 2.0f * TransitionPosition))));
             else if (ScreenState == ScreenState.TransitionOff)
-                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)(MathHelper.SmoothStep(0.0f, 255f, TransitionPosition))));
+                ScreenManager.SpriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)(byte)(MathHelper.SmoothStep(0.0f, 255f, TransitionPosition))));
             ScreenManager.SpriteBatch.End();
         }
 

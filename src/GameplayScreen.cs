@@ -171,11 +171,11 @@ namespace Being
                     {
                         // SmoothStep eases the alpha from 0 to 255 over the position range 0 to
                         // 0.5.
-                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)MathHelper.SmoothStep(0, 255, transitionManager.TransitionPosition * 2)));
+                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)MathHelper.SmoothStep(0, 255, transitionManager.TransitionPosition * 2)));
                     }
                     else
                     {
-                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)MathHelper.SmoothStep(0, 255, transitionManager.TransitionPosition * 2)));
+                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)(byte)MathHelper.SmoothStep(0, 255, transitionManager.TransitionPosition * 2)));
                     }
                     spriteBatch.End();
                 }
@@ -186,11 +186,11 @@ namespace Being
                     spriteBatch.Begin();
                     if (this.brightTransition)
                     {
-                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)MathHelper.SmoothStep(255, 0, (transitionManager.TransitionPosition - .5f) * 2)));
+                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)MathHelper.SmoothStep(255, 0, (transitionManager.TransitionPosition - .5f) * 2)));
                     }
                     else
                     {
-                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)MathHelper.SmoothStep(255, 0, (transitionManager.TransitionPosition - .5f) * 2)));
+                        spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)(byte)MathHelper.SmoothStep(255, 0, (transitionManager.TransitionPosition - .5f) * 2)));
                     }
                     spriteBatch.End();
                 }
@@ -204,7 +204,7 @@ namespace Being
             if (ScreenState == ScreenState.TransitionOff)
             {
 				spriteBatch.Begin();
-				spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)MathHelper.SmoothStep(0, 255, TransitionPosition)));
+				spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)MathHelper.SmoothStep(0, 255, TransitionPosition)));
 				spriteBatch.End();
             }
         }

@@ -30,7 +30,7 @@ namespace Being
         public HealthBar(GraphicsDevice graphicsDevice, ContentManager contentManager, int width, int height, Color color)
         {
             // create the texture
-            texture = new Texture2D(graphicsDevice, width, height, 1, TextureUsage.Linear, SurfaceFormat.Color);
+            texture = new Texture2D(graphicsDevice, width, height, false, SurfaceFormat.Color);
             effect = contentManager.Load<Effect>("Shaders/health");
             this.color = color;
         }

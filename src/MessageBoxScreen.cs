@@ -74,7 +74,7 @@ namespace Being
             ScreenManager.SpriteBatch.Begin();
             // The box fades in with the screen transition because its alpha follows
             // TransitionAlpha.
-            ScreenManager.SpriteBatch.Draw(blank, box, new Color(0, 0, 0, TransitionAlpha));
+            ScreenManager.SpriteBatch.Draw(blank, box, new Color(0, 0, 0, (int)TransitionAlpha));
             // The origin centers the text horizontally at textPosition and vertically on its first
             // line.
             ScreenManager.SpriteBatch.DrawString(font, text, textPosition, Color.White, 0, new Vector2(textSize.X / 2, font.LineSpacing / 2), 1.0f, SpriteEffects.None, 0);

@@ -293,7 +293,7 @@ namespace Being
             spriteBatch.Begin();
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color(0, 0, 0, (int)(byte)alpha));
             spriteBatch.End();
         }
         #endregion

@@ -21,7 +21,7 @@ namespace Being
         /// instance.
         /// </summary>
         static RenderTarget2D renderTarget;
-        RenderTarget savedtarget;
+        RenderTarget2D savedtarget;
         SpriteBatch spriteBatch;
         GraphicsDevice graphicsDevice;
 
@@ -86,7 +86,7 @@ namespace Being
                 renderTarget = new RenderTarget2D(
                     graphicsDevice,
                     pp.BackBufferWidth, pp.BackBufferHeight,
-                    1, SurfaceFormat.Color);
+                    false, SurfaceFormat.Color, DepthFormat.None);
             }
             currentTransitionType = TransitionType.Blend;
             transitions[TransitionType.Blend] = new BlendTransition();
@@ -223,7 +223,7 @@ namespace Being
             // SmoothStep eases the alpha from 0 to 255, so the next scene fades in and is fully
             // opaque at 1.
             spriteBatch.Draw(texture, Vector2.Zero, new Color(255, 255, 255,
-                (byte)MathHelper.SmoothStep(0f, 255.0f, position)));
+                (int)(byte)MathHelper.SmoothStep(0f, 255.0f, position)));
             spriteBatch.End();
         }
     }

@@ -27,7 +27,7 @@ namespace Being.Scripts
             sw.Right += new EventHandler(switch_Right);
 
             PlatformData platformData = new PlatformData();
-            platformData.CollisionGroup = CollisionGroup.Group4;
+            platformData.CollisionGroup = (int)CollisionGroup.Group4;
             platformData.IsPlatform = true;
             // Speed is zero so the platform stays still until the switch is pushed right.
             platformData.PlatformVelocity = 0.0f;
