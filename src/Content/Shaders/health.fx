@@ -1,0 +1,1 @@
+// Placeholder for the missing health effect; the content build makes it a pass-through effect.
