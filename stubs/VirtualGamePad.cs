@@ -14,6 +14,7 @@ namespace Microsoft.Xna.Framework
         private const int SDL_JOYSTICK_TYPE_GAMECONTROLLER = 1;
 
         [DllImport(Sdl)] private static extern int SDL_NumJoysticks();
+        [DllImport(Sdl)] private static extern void SDL_JoystickUpdate();
         [DllImport(Sdl)] private static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
         [DllImport(Sdl)] private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport(Sdl)] private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
@@ -61,6 +62,8 @@ namespace Microsoft.Xna.Framework
             }
             for (int trigger = 0; trigger < TriggerKeys.Length; trigger++)
                 SDL_JoystickSetVirtualAxis(joystick, 4 + trigger, keyboard.IsKeyDown(TriggerKeys[trigger]) ? short.MaxValue : short.MinValue);
+            // Applied now, so the screens read the pad and the keyboard of the same frame.
+            SDL_JoystickUpdate();
         }
     }
 }
