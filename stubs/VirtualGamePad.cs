@@ -17,6 +17,8 @@ namespace Microsoft.Xna.Framework
         [DllImport(Sdl)] private static extern void SDL_JoystickUpdate();
         [DllImport(Sdl)] private static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
         [DllImport(Sdl)] private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport(Sdl)] private static extern void SDL_JoystickClose(IntPtr joystick);
+        [DllImport(Sdl)] private static extern int SDL_JoystickDetachVirtual(int deviceIndex);
         [DllImport(Sdl)] private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
         [DllImport(Sdl)] private static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
 
@@ -34,6 +36,7 @@ namespace Microsoft.Xna.Framework
         private static readonly Keys[] TriggerKeys = { Keys.D1, Keys.D2 };
 
         private IntPtr joystick;
+        private int deviceIndex;
 
         public VirtualGamePad(Game game)
             : base(game)
@@ -45,9 +48,23 @@ namespace Microsoft.Xna.Framework
             base.Initialize();
             if (SDL_NumJoysticks() > 0)
                 return;
-            int index = SDL_JoystickAttachVirtual(SDL_JOYSTICK_TYPE_GAMECONTROLLER, 6, ButtonKeys.Length, 0);
-            if (index >= 0)
-                joystick = SDL_JoystickOpen(index);
+            deviceIndex = SDL_JoystickAttachVirtual(SDL_JOYSTICK_TYPE_GAMECONTROLLER, 6, ButtonKeys.Length, 0);
+            if (deviceIndex >= 0)
+                joystick = SDL_JoystickOpen(deviceIndex);
+        }
+
+        /// <summary>
+        /// Takes the virtual controller away again.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (joystick != IntPtr.Zero)
+            {
+                SDL_JoystickClose(joystick);
+                SDL_JoystickDetachVirtual(deviceIndex);
+                joystick = IntPtr.Zero;
+            }
+            base.Dispose(disposing);
         }
 
         public override void Update(GameTime gameTime)

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Being.Tests
+{
+    /// <summary>
+    /// Runs the real game in its own loop, with a script that acts between frames: it presses keys
+    /// as SDL keyboard events (the gamepad stand-in turns them into pad buttons) and yields the
+    /// number of frames to wait. The game's data folder is a fresh one per test, or the one given.
+    /// </summary>
+    public class GameDriver : GameComponent
+    {
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_PushEvent(byte[] sdlEvent);
+
+        // SDL key codes of the keys the scripts press.
+        public const int Enter = 13, Escape = 27, Space = 32, Back = 8, X = 'x', C = 'c', Q = 'q',
+            Trigger1 = '1', Trigger2 = '2', Right = 0x4000004F, Left = 0x40000050, Down = 0x40000051, Up = 0x40000052;
+
+        readonly IEnumerator<int> script;
+        int wait;
+
+        public BeingGame BeingGame { get; private set; }
+        public bool ScriptDone { get; private set; }
+
+        GameDriver(BeingGame game, Func<GameDriver, IEnumerable<int>> script) : base(game)
+        {
+            BeingGame = game;
+            UpdateOrder = -1;
+            this.script = script(this).GetEnumerator();
+        }
+
+        public static string NewDataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "being-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// Starts the game, runs the script to its end, then closes the game the player's way out
+        /// is not needed for. Returns the driver for checks after the game has ended.
+        /// </summary>
+        public static GameDriver Play(Func<GameDriver, IEnumerable<int>> script, string dataFolder = null)
+        {
+            GameDriver driver = null;
+            ExceptionDispatchInfo failure = null;
+            // SDL and GL want every game on the thread that made the first.
+            GameThread.Add(() =>
+            {
+                try
+                {
+                    Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataFolder ?? NewDataFolder());
+                    // A new process would start with no tune playing.
+                    BeingGlobals.backgroundMusic = null;
+                    BeingGame game = new BeingGame();
+                    driver = new GameDriver(game, script);
+                    game.Components.Add(driver);
+                    game.Run();
+                    // The game is left undisposed: SDL and GL fail on the next game after they
+                    // have been shut down once. Only the gamepad goes, for the next to attach.
+                    foreach (IDisposable pad in game.Components.OfType<VirtualGamePad>().ToList())
+                        pad.Dispose();
+                }
+                catch (Exception e)
+                {
+                    failure = ExceptionDispatchInfo.Capture(e);
+                }
+            });
+            GameThreadDone.Take();
+            failure?.Throw();
+            return driver;
+        }
+
+        static readonly BlockingCollection<Action> GameThread = StartGameThread();
+        static readonly BlockingCollection<bool> GameThreadDone = new BlockingCollection<bool>();
+
+        static BlockingCollection<Action> StartGameThread()
+        {
+            BlockingCollection<Action> work = new BlockingCollection<Action>();
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action action in work.GetConsumingEnumerable())
+                {
+                    action();
+                    GameThreadDone.Add(true);
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return work;
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            if (ScriptDone || wait-- > 0)
+                return;
+            if (script.MoveNext())
+                wait = script.Current;
+            else
+            {
+                ScriptDone = true;
+                Game.Exit();
+            }
+        }
+
+        static void Key(int sym, bool down)
+        {
+            byte[] e = new byte[56];
+            BitConverter.GetBytes(down ? 0x300 : 0x301).CopyTo(e, 0);
+            e[12] = (byte)(down ? 1 : 0);
+            BitConverter.GetBytes(sym).CopyTo(e, 20);
+            SDL_PushEvent(e);
+        }
+
+        public void KeyDown(int sym) { Key(sym, true); }
+
+        public void KeyUp(int sym) { Key(sym, false); }
+
+        /// <summary>
+        /// A tap: down for three frames, then up for three.
+        /// </summary>
+        public IEnumerable<int> Press(int sym)
+        {
+            KeyDown(sym);
+            yield return 3;
+            KeyUp(sym);
+            yield return 3;
+        }
+
+        /// <summary>
+        /// Holds a key for the given number of frames.
+        /// </summary>
+        public IEnumerable<int> Hold(int sym, int frames)
+        {
+            KeyDown(sym);
+            yield return frames;
+            KeyUp(sym);
+            yield return 1;
+        }
+
+        public GameScreen[] Screens
+        {
+            get { return BeingGame.ScreenManager.GetScreens(); }
+        }
+
+        public T Screen<T>() where T : GameScreen
+        {
+            return Screens.OfType<T>().LastOrDefault();
+        }
+
+        public GameScreen Top
+        {
+            get { return Screens.Last(); }
+        }
+
+        /// <summary>
+        /// The level the gameplay screen is playing.
+        /// </summary>
+        public GameLevel Level
+        {
+            get
+            {
+                GameplayScreen gameplay = Screen<GameplayScreen>();
+                return gameplay == null ? null : (GameLevel)typeof(GameplayScreen)
+                    .GetField("gameLevel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gameplay);
+            }
+        }
+
+        /// <summary>
+        /// From the start screen: New Game (or Load Game) in the given slot, waiting until play.
+        /// </summary>
+        public IEnumerable<int> StartGame(int slot, bool load = false)
+        {
+            foreach (int f in Press(Enter)) yield return f;
+            yield return 30;
+            if (load)
+                foreach (int f in Press(Down)) yield return f;
+            foreach (int f in Press(Enter)) yield return f;
+            yield return 40;
+            for (int i = 0; i < slot; i++)
+                foreach (int f in Press(Down)) yield return f;
+            foreach (int f in Press(Enter)) yield return f;
+            yield return 90;
+        }
+
+        /// <summary>
+        /// Waits until the condition holds, a frame at a time, failing after the given frames.
+        /// </summary>
+        public IEnumerable<int> Until(Func<bool> condition, int frames, string what)
+        {
+            for (int i = 0; !condition(); i++)
+            {
+                Assert.True(i < frames, "timed out waiting for " + what);
+                yield return 0;
+            }
+        }
+    }
+}
