@@ -36,7 +36,7 @@ namespace Being.Pipeline
         static readonly string[] Categories = { "Sound", "Music" };
         const byte ZeroDecibels = 0xb4;
         const int SampleRate = 22050;
-        const int SilenceBytes = SampleRate / 10 * 2;
+        const int SilenceBytes = SampleRate * 2;
 
         public override string[] Process(string[] input, ContentProcessorContext context)
         {

@@ -64,6 +64,7 @@ namespace Being.Tests
                     // A new process would start with no tune playing.
                     BeingGlobals.backgroundMusic = null;
                     BeingGame game = new BeingGame();
+                    Finished.Add(game);
                     driver = new GameDriver(game, script);
                     game.Components.Add(driver);
                     game.Run();
@@ -82,6 +83,8 @@ namespace Being.Tests
             return driver;
         }
 
+        // Finished games are kept from the collector, whose finalizer would close them.
+        static readonly List<BeingGame> Finished = new List<BeingGame>();
         static readonly BlockingCollection<Action> GameThread = StartGameThread();
         static readonly BlockingCollection<bool> GameThreadDone = new BlockingCollection<bool>();
 
