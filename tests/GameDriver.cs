@@ -198,6 +198,49 @@ namespace Being.Tests
         }
 
         /// <summary>
+        /// Starts the game with a save in slot 0 at the given level and entry point, with the given
+        /// flags, and loads it.
+        /// </summary>
+        public static GameDriver PlayFrom(string level, string entry, string[] flags, Func<GameDriver, IEnumerable<int>> script)
+        {
+            string data = NewDataFolder();
+            Directory.CreateDirectory(Path.Combine(data, "Being"));
+            File.WriteAllLines(Path.Combine(data, "Being", "0.save"), new[] { level, entry }.Concat(flags));
+            return Play(d => d.LoadSlot0Then(script), data);
+        }
+
+        IEnumerable<int> LoadSlot0Then(Func<GameDriver, IEnumerable<int>> script)
+        {
+            foreach (int f in StartGame(0, true)) yield return f;
+            Assert.IsType<GameplayScreen>(Top);
+            foreach (int f in script(this)) yield return f;
+        }
+
+        /// <summary>
+        /// A field the game keeps to itself, read or written for a check.
+        /// </summary>
+        public static T Get<T>(object target, string field)
+        {
+            return (T)Field(target, field).GetValue(target);
+        }
+
+        public static void Set(object target, string field, object value)
+        {
+            Field(target, field).SetValue(target, value);
+        }
+
+        static FieldInfo Field(object target, string field)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (info != null)
+                    return info;
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>
         /// Waits until the condition holds, a frame at a time, failing after the given frames.
         /// </summary>
         public IEnumerable<int> Until(Func<bool> condition, int frames, string what)
