@@ -67,11 +67,17 @@ namespace Being.Tests
                     Finished.Add(game);
                     driver = new GameDriver(game, script);
                     game.Components.Add(driver);
-                    game.Run();
-                    // The game is left undisposed: SDL and GL fail on the next game after they
-                    // have been shut down once. Only the gamepad goes, for the next to attach.
-                    foreach (IDisposable pad in game.Components.OfType<VirtualGamePad>().ToList())
-                        pad.Dispose();
+                    try
+                    {
+                        game.Run();
+                    }
+                    finally
+                    {
+                        // The game is left undisposed: SDL and GL fail on the next game after
+                        // they have been shut down once. Only the gamepad goes, for the next.
+                        foreach (IDisposable pad in game.Components.OfType<VirtualGamePad>().ToList())
+                            pad.Dispose();
+                    }
                 }
                 catch (Exception e)
                 {
