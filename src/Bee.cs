@@ -40,7 +40,7 @@ namespace Being
 
             public override string Execute(GameTime gameTime)
             {
-                float startX = beeObject.actorData.Position.X;
+                float startX = beeObject.beeData.Position.X;
                 // Turns at walls and at either end of its patrol.
                 if (beeObject.hitWall ||
                     (beeObject.FacingRight && beeObject.Position.X > startX + BEE_PATROL_DISTANCE) ||
@@ -80,12 +80,12 @@ namespace Being
             }
         }
 
-        private BeeData actorData;
+        private BeeData beeData;
 
         // constructor
         public Bee(BeeData beeData, ContentManager content)
         {
-            actorData = beeData;
+            this.beeData = beeData;
 
             animations["Flying"] = new Animation();
             animations["Flying"].texture = content.Load<Texture2D>("Graphics/sprites");
