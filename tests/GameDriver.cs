@@ -19,7 +19,7 @@ namespace Being.Tests
     /// as SDL keyboard events (the gamepad stand-in turns them into pad buttons) and yields the
     /// number of frames to wait. The game's data folder is a fresh one per test, or the one given.
     /// </summary>
-    public class GameDriver : GameComponent
+    public class GameDriver : DrawableGameComponent
     {
         [DllImport("libSDL2-2.0.so.0")] static extern int SDL_PushEvent(byte[] sdlEvent);
 
@@ -29,6 +29,8 @@ namespace Being.Tests
 
         readonly IEnumerator<int> script;
         int wait;
+        // The script acts once a frame at most, so SDL reads each key event before the next.
+        bool drawn;
 
         public BeingGame BeingGame { get; private set; }
         public bool ScriptDone { get; private set; }
@@ -112,8 +114,9 @@ namespace Being.Tests
 
         public override void Update(GameTime gameTime)
         {
-            if (ScriptDone || wait-- > 0)
+            if (ScriptDone || wait-- > 0 || !drawn)
                 return;
+            drawn = false;
             if (script.MoveNext())
                 wait = script.Current;
             else
@@ -121,6 +124,11 @@ namespace Being.Tests
                 ScriptDone = true;
                 Game.Exit();
             }
+        }
+
+        public override void Draw(GameTime gameTime)
+        {
+            drawn = true;
         }
 
         static void Key(int sym, bool down)

@@ -14,6 +14,11 @@ namespace Being.Tests
             return GameDriver.Get<float>(player, "health");
         }
 
+        static bool Dying(Player player)
+        {
+            return GameDriver.Get<bool>(player, "dying");
+        }
+
         [Fact]
         public void PlayerRunsJumpsAndLandsOnTheTiles()
         {
@@ -49,9 +54,9 @@ namespace Being.Tests
                 Player player = d.Level.Player;
                 Vector2 entry = player.Position;
                 player.Position = new Vector2(2400, 400);
-                foreach (int f in d.Until(() => player.Dead, 400, "death")) yield return f;
+                foreach (int f in d.Until(() => Dying(player), 300, "dying")) yield return f;
+                foreach (int f in d.Until(() => !Dying(player), 200, "the respawn")) yield return f;
                 yield return 10;
-                Assert.False(player.Dead);
                 Assert.Equal(entry.X, player.Position.X);
                 Assert.Equal(3, Health(player));
             }
@@ -77,8 +82,8 @@ namespace Being.Tests
                 yield return 70;
                 GameDriver.Set(player, "health", 0f);
                 player.Position = hound.Position + new Vector2(-20, -5);
-                foreach (int f in d.Until(() => player.Dead, 300, "death")) yield return f;
-                yield return 5;
+                foreach (int f in d.Until(() => Dying(player), 100, "dying")) yield return f;
+                foreach (int f in d.Until(() => !Dying(player), 200, "the respawn")) yield return f;
                 Assert.Equal(3, Health(player));
             }
         }
