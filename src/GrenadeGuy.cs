@@ -93,13 +93,12 @@ namespace Being
                 position += (float)(gameTime.ElapsedGameTime.TotalMilliseconds / 1000);
                 if (position >= 0.3f && !haveThrown)
                 {
+                    // OnGround only starts a throw with a grenade free, and only this guy uses
+                    // his pool.
                     Grenade grenade = guy.GetGrenade();
-                    if (grenade != null)
-                    {
-                        grenade.Throw(guy.Position - new Vector2(0, 5),
-                                      guy.facingRight ? new Vector2(5, -5) : new Vector2(-5, -5));
-                        guy.gameLevel.NewActors.Add(grenade);
-                    }
+                    grenade.Throw(guy.Position - new Vector2(0, 5),
+                                  guy.facingRight ? new Vector2(5, -5) : new Vector2(-5, -5));
+                    guy.gameLevel.NewActors.Add(grenade);
                     haveThrown = true;
                 }
 
