@@ -17,11 +17,6 @@ namespace Being
         ScreenManager screenManager;
         WaveBank waveBank;
 
-        public ScreenManager ScreenManager
-        {
-            get { return screenManager; }
-        }
-
         public BeingGame()
         {
             graphics = new GraphicsDeviceManager(this);

@@ -168,7 +168,12 @@ namespace Being.Tests
 
         public GameScreen[] Screens
         {
-            get { return BeingGame.ScreenManager.GetScreens(); }
+            get { return Manager.GetScreens(); }
+        }
+
+        public ScreenManager Manager
+        {
+            get { return BeingGame.Components.OfType<ScreenManager>().Single(); }
         }
 
         public T Screen<T>() where T : GameScreen

@@ -147,7 +147,7 @@ namespace Being.Tests
             {
                 foreach (int f in d.Press(GameDriver.Enter)) yield return f;
                 yield return 30;
-                d.BeingGame.ScreenManager.AddScreen(new OptionsMenuScreen());
+                d.Manager.AddScreen(new OptionsMenuScreen());
                 yield return 60;
                 foreach (int f in d.Press(GameDriver.Down)) yield return f;
                 foreach (int f in d.Press(GameDriver.Down)) yield return f;
