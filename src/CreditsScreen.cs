@@ -134,7 +134,7 @@ namespace Being
             float offset = position - (currentLine * font.LineSpacing);
 
             // start the spriteBatch
-            graphicsDevice.Begin();
+            graphicsDevice.Begin(SpriteBlendMode.AlphaBlend);
             // The background is left out while the screen transitions on.
             if (ScreenState != ScreenState.TransitionOn)
                 graphicsDevice.Draw(background, Vector2.Zero, new Color(255, 255, 255, (int)TransitionAlpha));

@@ -111,7 +111,7 @@ namespace Being
             ScreenManager.SpriteBatch.Begin();
             ScreenManager.SpriteBatch.Draw(background, Vector2.Zero, Color.White);
             ScreenManager.SpriteBatch.End();
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // The stars and particles use a second batch with additive blending so overlapping
             // colors brighten. It is nested inside ScreenManager's batch, and the two End calls

@@ -83,7 +83,7 @@ namespace Being
             // through. TransitionPosition counts down from 1 to 0 while the screen transitions on.
             if (ScreenState == ScreenState.TransitionOn && TransitionPosition > .5) return;
 
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             ScreenManager.SpriteBatch.Draw(background, Vector2.Zero, Color.White);
             dialogue.Draw(ScreenManager.SpriteBatch);
             // A white overlay whose alpha runs from 255 at TransitionPosition 0.5 to 0 at 0, so

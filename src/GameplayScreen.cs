@@ -166,7 +166,7 @@ namespace Being
                 {
                     gameLevel.Draw(spriteBatch, gameTime);
 
-                    spriteBatch.Begin();
+                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     if (this.brightTransition)
                     {
                         // SmoothStep eases the alpha from 0 to 255 over the position range 0 to
@@ -183,7 +183,7 @@ namespace Being
                 {
                     nextLevel.Draw(spriteBatch, gameTime);
 
-                    spriteBatch.Begin();
+                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                     if (this.brightTransition)
                     {
                         spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)MathHelper.SmoothStep(255, 0, (transitionManager.TransitionPosition - .5f) * 2)));
@@ -203,7 +203,7 @@ namespace Being
             // While the screen is leaving, a white overlay grows over the scene.
             if (ScreenState == ScreenState.TransitionOff)
             {
-				spriteBatch.Begin();
+				spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 				spriteBatch.Draw(ScreenManager.BlankTexture, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)MathHelper.SmoothStep(0, 255, TransitionPosition)));
 				spriteBatch.End();
             }

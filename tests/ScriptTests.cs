@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -80,6 +81,16 @@ namespace Being.Tests
                 yield return 3;
                 Assert.True(BeingGlobals.saveGameData["_friend1"]);
                 Assert.True(easy4.StarExit);
+                // Half-way out, the level shows through a white veil.
+                GameplayScreen gameplay = d.Screen<GameplayScreen>();
+                TransitionManager fade = GameDriver.Get<TransitionManager>(gameplay, "transitionManager");
+                foreach (int f in d.Until(() => fade.TransitionPosition > .25f, 100, "half-way to white")) yield return f;
+                gameplay.Draw(new GameTime());
+                Color[] screen = new Color[1280 * 720];
+                gameplay.ScreenManager.GraphicsDevice.GetBackBufferData(screen);
+                // The darkest channel on screen: 255 if all is white, under 100 if the level is
+                // drawn unchanged.
+                Assert.InRange(screen.Min(p => Math.Min(p.R, Math.Min(p.G, p.B))), 100, 250);
                 foreach (int f in d.Until(() => d.Level != easy4, 200, "the hub")) yield return f;
                 Assert.Equal("hub", BeingGlobals.saveGameData.Level);
                 Assert.Equal("easy4", BeingGlobals.saveGameData.EntryPoint);
