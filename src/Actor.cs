@@ -238,8 +238,8 @@ namespace Being {
                     // Record its width/height
                     collisionInfo.Width = curRectangle.Width;
                     // Pixels are re-read only when validCollisionInfo is false, which
-                    // UpdateAnimation sets on every frame change; Data must hold at least Width *
-                    // Height entries.
+                    // PlayAnimation and UpdateAnimation set on every frame change; Data must hold
+                    // at least Width * Height entries.
                     collisionInfo.Height = curRectangle.Height;
 
                     // Unset the textures we're using before writing to a texture (we don't want
@@ -446,6 +446,7 @@ namespace Being {
                 animationTime = 0;
                 currentFrame = 0;
                 animationScale = 1f;
+                validCollisionInfo = false;
             }
         }
 

@@ -251,16 +251,19 @@ namespace Being
                 position += (float)(gameTime.ElapsedGameTime.TotalMilliseconds / time.TotalMilliseconds);
                 if (position >= 0.3f && !haveThrown)
                 {
-                    // GetGrenade returns null when all three grenades are in flight, and the next
-                    // line calls Throw on the result.
+                    // GetGrenade returns null when all three grenades are in flight, and then
+                    // this throw releases none.
                     Grenade grenade = plantManObject.GetGrenade();
-                    // Released 5 units above the actor's position, moving 5 units up and 5 units
-                    // toward the facing side.
-                    grenade.Throw(plantManObject.Position - new Vector2(0, 5),
-                                  plantManObject.FacingRight ? new Vector2(5, -5) : new Vector2(-5, -5));
-                    // Goes through NewActors rather than Actors, so the level adds it later
-                    // instead of changing the actor list during this update.
-                    plantManObject.gameLevel.NewActors.Add(grenade);
+                    if (grenade != null)
+                    {
+                        // Released 5 units above the actor's position, moving 5 units up and 5 units
+                        // toward the facing side.
+                        grenade.Throw(plantManObject.Position - new Vector2(0, 5),
+                                      plantManObject.FacingRight ? new Vector2(5, -5) : new Vector2(-5, -5));
+                        // Goes through NewActors rather than Actors, so the level adds it later
+                        // instead of changing the actor list during this update.
+                        plantManObject.gameLevel.NewActors.Add(grenade);
+                    }
                     // Keeps a single release per throw even though position stays at or above 0.3
                     // on the frames after.
                     haveThrown = true;

@@ -188,6 +188,9 @@ namespace Being
                 // is not restarted every frame.
                 if (BeingGlobals.backgroundMusic == null || BeingGlobals.backgroundMusic.Name != "netherworld_shanty")
                 {
+                    // The tune playing before is stopped, so only one plays at a time.
+                    if (BeingGlobals.backgroundMusic != null)
+                        BeingGlobals.backgroundMusic.Stop(AudioStopOptions.Immediate);
                     BeingGlobals.backgroundMusic = BeingGlobals.soundBank.GetCue("netherworld_shanty");
                     BeingGlobals.backgroundMusic.Play();
                 }

@@ -151,6 +151,9 @@ namespace Being
             {
                 if (BeingGlobals.backgroundMusic == null || BeingGlobals.backgroundMusic.Name != "sovereign")
                 {
+                    // The tune playing before is stopped, so only one plays at a time.
+                    if (BeingGlobals.backgroundMusic != null)
+                        BeingGlobals.backgroundMusic.Stop(AudioStopOptions.Immediate);
                     BeingGlobals.backgroundMusic = BeingGlobals.soundBank.GetCue("sovereign");
                     BeingGlobals.backgroundMusic.Play();
                 }
@@ -170,8 +173,9 @@ namespace Being
                     starPositions[i] += starVelocities[i];
                     starRotations[i] += starAngularVelocities[i];
 
-                    // At update 1000 the stars have reached the center, so they stop there.
-                    if (updateCount == 1000)
+                    // After the 1000th move, at update 999, the stars have reached the center, so
+                    // they stop there.
+                    if (updateCount == 999)
                     {
                         starVelocities[i] = Vector2.Zero;
                     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Being.Scripts;
@@ -151,6 +152,9 @@ namespace Being
                 if (BeingGlobals.backgroundMusic == null ||
                     BeingGlobals.backgroundMusic.Name != levelData.Music)
                 {
+					// The tune playing before is stopped, so only one plays at a time.
+					if (BeingGlobals.backgroundMusic != null)
+						BeingGlobals.backgroundMusic.Stop(AudioStopOptions.Immediate);
 					BeingGlobals.backgroundMusic = BeingGlobals.soundBank.GetCue(levelData.Music);
                     BeingGlobals.backgroundMusic.Play();
                 }
@@ -585,8 +589,8 @@ namespace Being
 
             for (float amount = 0f; amount < distance; amount += TILE_SIZE)
             {
-                int x = (int)(vertex1.X / TILE_SIZE);
-                int y = (int)(vertex1.Y / TILE_SIZE);
+                int x = (int)Math.Floor(vertex1.X / TILE_SIZE);
+                int y = (int)Math.Floor(vertex1.Y / TILE_SIZE);
 
                 if (x >= 0 && y >= 0 && x < levelData.Width && y < levelData.Height &&
                     (levelData.Tiles[y, x].Bounds & bounds) != 0)

@@ -14,7 +14,7 @@ namespace Being
     public class GameOptions
     {
         #region Properties
-        private bool soundEnabled;
+        private bool soundEnabled = true;
 
         public bool SoundEnabled
         {
@@ -22,7 +22,7 @@ namespace Being
             set { soundEnabled = value; }
         }
 
-        private int soundVolume;
+        private int soundVolume = 7;
 
         public int SoundVolume
         {
@@ -30,7 +30,7 @@ namespace Being
             set { soundVolume = value; }
         }
 
-        private bool musicEnabled;
+        private bool musicEnabled = true;
 
         public bool MusicEnabled
         {
@@ -38,7 +38,7 @@ namespace Being
             set { musicEnabled = value; }
         }
 
-        private int musicVolume;
+        private int musicVolume = 7;
 
         public int MusicVolume
         {
@@ -54,7 +54,7 @@ namespace Being
             set { boundariesEnabled = value; }
         }
 
-        private int brightness;
+        private int brightness = 9;
 
         public int Brightness
         {
@@ -100,7 +100,7 @@ namespace Being
         {
             try
             {
-                // With no connected device the fields keep their defaults: false and zero.
+                // With no connected device the fields keep the defaults they are declared with.
                 if (!BeingGlobals.storageDevice.IsConnected)
                 {
                     return;

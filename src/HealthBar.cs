@@ -39,7 +39,7 @@ namespace Being
         {
             // Every effect parameter is set on each draw, so changes to Current and Maximum appear
             // immediately.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
             effect.Parameters["Width"].SetValue(texture.Width);
             effect.Parameters["Height"].SetValue(texture.Height);
@@ -47,8 +47,7 @@ namespace Being
             effect.Parameters["Maximum"].SetValue(maximum);
             effect.Parameters["Color"].SetValue(color.ToVector4());
 
-            // The pass is begun around a Deferred sprite batch, so the shader is still active when
-            // the batch's sprites are submitted at End.
+            // The sprite batch is Immediate, so the sprite is drawn while the pass is active.
             effect.Begin();
             effect.CurrentTechnique.Passes[0].Begin();
 

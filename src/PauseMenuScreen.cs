@@ -68,6 +68,7 @@ namespace Being
 
             // Add entries to the menu.
             MenuEntries.Add(resumeGameMenuEntry);
+            MenuEntries.Add(resetLevelMenuEntry);
             // Add order sets both the drawing order from top to bottom and the order the selection
             // moves through.
             MenuEntries.Add(optionsMenuEntry);
@@ -92,8 +93,8 @@ namespace Being
                 // Entries slide in from alternating sides of the screen
                 float transitionTime = MathHelper.Clamp((TransitionPosition - 0.5f * (MenuEntries.Count - i - 1) / MenuEntries.Count) / 0.5f, 0, 1);
                 // Each entry is delayed by 0.5 * (Count - i - 1) / Count of the transition. With
-                // four entries at position 0.5, the last entry has moved all the way to its
-                // off-screen X while the first has moved a quarter. Even indices use X -200, odd
+                // five entries at position 0.5, the last entry has moved all the way to its
+                // off-screen X while the first has moved a fifth. Even indices use X -200, odd
                 // ones 1480.
                 position.X = MathHelper.Lerp(Position.X, i % 2 == 0 ? -200 : 1480, transitionTime);
 

@@ -112,9 +112,7 @@ namespace Being
         public bool InteractionAvailable
         {
             get { return interactionAvailable; }
-            // The setter always stores false, whatever value is assigned. Assigning to this
-            // property can only clear the prompt.
-            set { interactionAvailable = false; }
+            set { interactionAvailable = value; }
         }
 
         /// <summary>

@@ -83,18 +83,22 @@ namespace Being
             }
             set
             {
-                if (value == true)
+                // Locked, as the worker thread may be writing the flags out.
+                lock (data)
                 {
-                    if (!data.Contains(index))
+                    if (value == true)
                     {
-                        data.Add(index);
+                        if (!data.Contains(index))
+                        {
+                            data.Add(index);
+                        }
                     }
-                }
-                else
-                {
-                    if (data.Contains(index))
+                    else
                     {
-                        data.Remove(index);
+                        if (data.Contains(index))
+                        {
+                            data.Remove(index);
+                        }
                     }
                 }
             }
@@ -204,9 +208,12 @@ namespace Being
                         // Write the data to the stream.
                         writer.WriteLine(level);
                         writer.WriteLine(entryPoint);
-                        foreach (string d in data)
+                        lock (data)
                         {
-                            writer.WriteLine(d);
+                            foreach (string d in data)
+                            {
+                                writer.WriteLine(d);
+                            }
                         }
                         writer.Close();
                     }

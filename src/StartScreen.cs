@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -58,6 +59,9 @@ namespace Being
                 if (BeingGlobals.backgroundMusic == null ||
                     BeingGlobals.backgroundMusic.Name != "bumblebee1")
                 {
+                    // The tune playing before is stopped, so only one plays at a time.
+                    if (BeingGlobals.backgroundMusic != null)
+                        BeingGlobals.backgroundMusic.Stop(AudioStopOptions.Immediate);
                     BeingGlobals.backgroundMusic = BeingGlobals.soundBank.GetCue("bumblebee1");
                     BeingGlobals.backgroundMusic.Play();
                 }

@@ -112,9 +112,9 @@ namespace Being
             if(!Enabled)
                color = Color.Gray;
             else if(isSelected)
-               color = Color.Yellow;
+               color = selectedColor;
             else
-               color = Color.White;
+               color = this.color;
 
             Vector2 origin = new Vector2();
             // Origin is the anchor inside the text: Center and Right put the middle or the end of

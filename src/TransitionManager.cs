@@ -249,9 +249,9 @@ namespace Being
 
         public override void Draw(SpriteBatch spriteBatch, Texture2D texture, float position)
         {
-            // The effect passes are begun inside the sprite batch, so the texture is drawn with
-            // this shader.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            // The effect passes are begun inside an Immediate sprite batch, so the texture is
+            // drawn with this shader.
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
             // Throws if the effect has no "TransitionPosition" parameter.
             effect.Parameters["TransitionPosition"].SetValue(position);
             effect.Begin();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
 namespace Being.Tests
@@ -48,10 +49,15 @@ namespace Being.Tests
                 yield return 30;
                 for (int i = 0; i < 3; i++)
                     foreach (int f in d.Press(GameDriver.Down)) yield return f;
+                // The placeholder tunes last a second: the menu tune starts again, as a whole one
+                // would still be playing, and the credits stop it.
+                Cue menuTune = BeingGlobals.backgroundMusic;
+                menuTune.Play();
                 foreach (int f in d.Press(GameDriver.Enter)) yield return f;
                 CreditsScreen credits = d.Screen<CreditsScreen>();
                 yield return 10;
                 Assert.Equal("netherworld_shanty", BeingGlobals.backgroundMusic.Name);
+                Assert.False(menuTune.IsPlaying);
                 float start = GameDriver.Get<float>(credits, "position");
                 yield return 10;
                 float slow = GameDriver.Get<float>(credits, "position") - start;

@@ -67,6 +67,15 @@ namespace Being.Tests
                 player.Position = plantMan.Position + new Vector2(-150, 15);
                 foreach (int f in d.Until(() => Health(player) < 3, 300, "a grenade to hit")) yield return f;
                 Assert.True(plantMan.IsActive);
+                // A throw with all three grenades still out releases none.
+                plantMan.FreeThrow = true;
+                for (int i = 0; i < 90; i++)
+                {
+                    foreach (Grenade grenade in GameDriver.Get<List<Grenade>>(plantMan, "grenades"))
+                        GameDriver.Set(grenade, "isActive", true);
+                    yield return 0;
+                }
+                Assert.True(plantMan.IsActive);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
@@ -32,8 +33,14 @@ namespace Being.Tests
             IEnumerable<int> Script(GameDriver d)
             {
                 GameLevel tutorial = d.Level;
+                // The placeholder tunes last a second: the level's tune starts again, as a whole
+                // one would still be playing, and the next level's tune replaces it.
+                Cue tutorialTune = BeingGlobals.backgroundMusic;
+                tutorialTune.Play();
                 foreach (int f in Use(d, DoorTo(tutorial, "hub"), 26)) yield return f;
                 Assert.True(tutorial.LevelExited);
+                Assert.Equal("radio_martini", BeingGlobals.backgroundMusic.Name);
+                Assert.False(tutorialTune.IsPlaying);
                 foreach (int f in d.Until(() => d.Level != tutorial, 200, "the hub")) yield return f;
                 Assert.Equal("hub", BeingGlobals.saveGameData.Level);
                 Assert.Equal("tutorial", BeingGlobals.saveGameData.EntryPoint);

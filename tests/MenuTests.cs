@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Storage;
 using Xunit;
 
 namespace Being.Tests
@@ -24,8 +26,10 @@ namespace Being.Tests
         {
             string data = GameDriver.NewDataFolder();
             GameDriver.Play(d => Script(d), data);
-            Assert.Equal(new[] { "tutorial", "GameStart", "_tutorial" },
-                File.ReadAllLines(Path.Combine(SaveFolder(data), "0.save")).Take(3));
+            string[] saved = File.ReadAllLines(Path.Combine(SaveFolder(data), "0.save"));
+            Assert.Equal(new[] { "tutorial", "GameStart", "_tutorial" }, saved.Take(3));
+            Assert.Contains("Coin1", saved);
+            Assert.DoesNotContain("Coin0", saved);
 
             IEnumerable<int> Script(GameDriver d)
             {
@@ -38,6 +42,18 @@ namespace Being.Tests
                 BeingGlobals.saveGameData["_tutorial"] = true;
                 BeingGlobals.saveGameData.Save();
                 yield return 10;
+                // Flags set and cleared while the worker writes them out: the save goes on.
+                Stopwatch time = Stopwatch.StartNew();
+                for (int i = 0; time.ElapsedMilliseconds < 300; i++)
+                {
+                    BeingGlobals.saveGameData["Coin" + i % 10] = i % 3 != 0;
+                    BeingGlobals.saveGameData.Save();
+                }
+                BeingGlobals.saveGameData["Coin0"] = false;
+                BeingGlobals.saveGameData["Coin1"] = true;
+                BeingGlobals.saveGameData.Save();
+                yield return 10;
+                Assert.NotNull(BeingGlobals.storageDevice);
             }
         }
 
@@ -104,6 +120,14 @@ namespace Being.Tests
             Assert.Equal(new[] { "True", "8", "False", "7", "False", "9" },
                 File.ReadAllLines(Path.Combine(SaveFolder(data), "beingsettings.txt")));
             GameDriver.Play(d => Reload(d), data);
+            // With no storage device the settings keep their defaults.
+            StorageDevice device = BeingGlobals.storageDevice;
+            BeingGlobals.storageDevice = null;
+            GameOptions defaults = new GameOptions();
+            defaults.Exit();
+            BeingGlobals.storageDevice = device;
+            Assert.Equal(new object[] { true, 7, true, 7, 9 },
+                new object[] { defaults.SoundEnabled, defaults.SoundVolume, defaults.MusicEnabled, defaults.MusicVolume, defaults.Brightness });
 
             IEnumerable<int> Change(GameDriver d)
             {
@@ -159,7 +183,7 @@ namespace Being.Tests
         }
 
         [Fact]
-        public void PauseMenuResumesOpensSettingsAndQuitsToTheMainMenuAfterAsking()
+        public void PauseMenuResumesResetsTheLevelOpensSettingsAndQuitsToTheMainMenuAfterAsking()
         {
             GameDriver.Play(d => Script(d));
 
@@ -173,10 +197,21 @@ namespace Being.Tests
                 foreach (int f in d.Press(GameDriver.Enter)) yield return f;
                 yield return 40;
                 Assert.IsType<GameplayScreen>(d.Top);
-                // Settings
+                // Reset current level: back at the level's entry.
+                Vector2 entry = d.Level.Player.Position;
+                d.Level.Player.Position = entry + new Vector2(300, 0);
                 foreach (int f in d.Press(GameDriver.Escape)) yield return f;
                 yield return 60;
                 foreach (int f in d.Press(GameDriver.Down)) yield return f;
+                foreach (int f in d.Press(GameDriver.Enter)) yield return f;
+                yield return 40;
+                Assert.IsType<GameplayScreen>(d.Top);
+                Assert.Equal(entry.X, d.Level.Player.Position.X);
+                // Settings
+                foreach (int f in d.Press(GameDriver.Escape)) yield return f;
+                yield return 60;
+                for (int i = 0; i < 2; i++)
+                    foreach (int f in d.Press(GameDriver.Down)) yield return f;
                 foreach (int f in d.Press(GameDriver.Enter)) yield return f;
                 yield return 60;
                 Assert.IsType<OptionsMenuScreen>(d.Top);
@@ -211,7 +246,7 @@ namespace Being.Tests
                 foreach (int f in d.StartGame(0)) yield return f;
                 foreach (int f in d.Press(GameDriver.Escape)) yield return f;
                 yield return 60;
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < 4; i++)
                     foreach (int f in d.Press(GameDriver.Down)) yield return f;
                 foreach (int f in d.Press(GameDriver.Enter)) yield return f;
                 yield return 30;

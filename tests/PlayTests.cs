@@ -29,6 +29,12 @@ namespace Being.Tests
                 Player player = d.Level.Player;
                 float startX = player.Position.X;
                 float groundY = player.Position.Y;
+                // Pixel-perfect collisions read the frame of the animation playing: Idle is 26
+                // wide, Running's first frame 32.
+                Assert.Equal(26, player.CollisionInfo.Width);
+                d.KeyDown(GameDriver.Right);
+                yield return 4;
+                Assert.Equal(32, player.CollisionInfo.Width);
                 foreach (int f in d.Hold(GameDriver.Right, 40)) yield return f;
                 Assert.True(player.Position.X > startX + 100, "did not run");
                 Assert.True(player.FacingRight);
