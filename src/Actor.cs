@@ -99,7 +99,7 @@ namespace Being {
                     return null;
                 }
 
-                actor = new Coin((CoinData)actorData, contentManager);
+                actor = new Coin(coinData, contentManager);
             } else if (actorData is PowerupData) {
                 // Keyed by powerup type rather than a number, with the same bool requirement.
                 PowerupData powerupData = (PowerupData)actorData;
@@ -108,7 +108,7 @@ namespace Being {
                     return null;
                 }
 
-                actor = new Powerup((PowerupData)actorData, contentManager);
+                actor = new Powerup(powerupData, contentManager);
             } else if (actorData is KeyData) {
                 actor = new Key((KeyData)actorData, contentManager);
             } else if (actorData is LockData) {
@@ -268,7 +268,7 @@ namespace Being {
                         // Center the collision box around 
                         //  (same as the above call, but adding the frame width to flip it)
                         Matrix.CreateTranslation(
-                        position.X - size.X / 2f + (float)animation.frames[currentFrame].Width,
+                        position.X - size.X / 2f + animation.frames[currentFrame].Width,
                         position.Y - size.Y / 2f, 0f);
                 }
 
@@ -376,8 +376,8 @@ namespace Being {
             // rounds odd sizes down, e.g. width 33 gives 16.
             spriteBatch.Draw(
                 animation.texture, position, curRectangle, Color.White, rotation,
-                new Vector2((float)(curRectangle.Width / 2),
-                    (float)(curRectangle.Height / 2)),
+                new Vector2(curRectangle.Width / 2,
+                    curRectangle.Height / 2),
                 1, facingRight ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 0);
         }
 
@@ -459,7 +459,7 @@ namespace Being {
         public virtual bool UpdateAnimation(GameTime gameTime) {
             // Example: 100 ms per frame at scale 2 gives a 50 ms frame time.
             float elapsedTime =
-                (float)animations[currentAnimation].millisecondsPerFrame / animationScale;
+                animations[currentAnimation].millisecondsPerFrame / animationScale;
 
             bool isDone = false;
             animationTime = animationTime + gameTime.ElapsedGameTime.Milliseconds;

@@ -52,7 +52,7 @@ namespace Being
 
                 // A slow up and down bob, about once a second.
                 bobTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
-                beeObject.velocity.Y = (float)Math.Sin(bobTime * 6) * 1.0f;
+                beeObject.velocity.Y = (float)Math.Sin(bobTime * 6);
 
                 return "Flying";
             }

@@ -192,7 +192,7 @@ namespace Being
 			camera = new Camera();
 			camera.Viewport = viewport;
             camera.MinimumViewPosition = new Vector2(0f, 0f);
-            camera.MaximumViewPosition = new Vector2(SizeInPixels.X, SizeInPixels.Y);
+            camera.MaximumViewPosition = SizeInPixels;
             camera.Position = player.Position;
 
             // A negative coordinate in FixedCameraPosition means that axis stays free. With X
@@ -202,21 +202,21 @@ namespace Being
             {
                 if (levelData.FixedCameraPosition.X < 0)
                 {
-                    camera.MinimumViewPosition = new Vector2(camera.MinimumViewPosition.X, (float)levelData.FixedCameraPosition.Y - 360f);
-                    camera.MaximumViewPosition = new Vector2(camera.MaximumViewPosition.X, (float)levelData.FixedCameraPosition.Y + 360f);
-                    camera.Position = new Vector2(camera.Position.X, (float)levelData.FixedCameraPosition.Y);
+                    camera.MinimumViewPosition = new Vector2(camera.MinimumViewPosition.X, levelData.FixedCameraPosition.Y - 360f);
+                    camera.MaximumViewPosition = new Vector2(camera.MaximumViewPosition.X, levelData.FixedCameraPosition.Y + 360f);
+                    camera.Position = new Vector2(camera.Position.X, levelData.FixedCameraPosition.Y);
                 }
                 else if (levelData.FixedCameraPosition.Y < 0)
                 {
-                    camera.MinimumViewPosition = new Vector2((float)levelData.FixedCameraPosition.X - 640f, camera.MinimumViewPosition.Y);
-                    camera.MaximumViewPosition = new Vector2((float)levelData.FixedCameraPosition.X + 640f, camera.MaximumViewPosition.Y);
-                    camera.Position = new Vector2((float)levelData.FixedCameraPosition.X, camera.Position.Y);
+                    camera.MinimumViewPosition = new Vector2(levelData.FixedCameraPosition.X - 640f, camera.MinimumViewPosition.Y);
+                    camera.MaximumViewPosition = new Vector2(levelData.FixedCameraPosition.X + 640f, camera.MaximumViewPosition.Y);
+                    camera.Position = new Vector2(levelData.FixedCameraPosition.X, camera.Position.Y);
                 }
                 else
                 {
                     camera.Position = levelData.FixedCameraPosition;
-                    camera.MinimumViewPosition = new Vector2((float)levelData.FixedCameraPosition.X - 640f, (float)levelData.FixedCameraPosition.Y - 360f);
-                    camera.MaximumViewPosition = new Vector2((float)levelData.FixedCameraPosition.X + 640f, (float)levelData.FixedCameraPosition.Y + 360f);
+                    camera.MinimumViewPosition = new Vector2(levelData.FixedCameraPosition.X - 640f, levelData.FixedCameraPosition.Y - 360f);
+                    camera.MaximumViewPosition = new Vector2(levelData.FixedCameraPosition.X + 640f, levelData.FixedCameraPosition.Y + 360f);
                 }
 
             }

@@ -48,7 +48,7 @@ namespace Being
             textboxTexture = content.Load<Texture2D>("Graphics/textbox");
             spriteFont = content.Load<SpriteFont>("Fonts/Lindsey");
             // Text is wrapped to the textbox width less 40 pixels of margin.
-            text = BeingGame.ProcessText(helpData.Text, (int)textboxTexture.Width - 40, spriteFont);
+            text = BeingGame.ProcessText(helpData.Text, textboxTexture.Width - 40, spriteFont);
             textSize = spriteFont.MeasureString(text);
 
             sortOrder = 6;

@@ -57,8 +57,8 @@ namespace Being
                 particles.Add(new StarParticle());
 
             size = new Vector2(
-              (float)litTexture.Width,
-              (float)litTexture.Height);
+              litTexture.Width,
+              litTexture.Height);
 
             // Collision groups are set here but collision effects run only while Collide is true.
             collisionGroup = CollisionGroup.Group11;

@@ -163,6 +163,7 @@ namespace Being
 
                 return true;
             }
+            else
             {
                 return false;
             }   
