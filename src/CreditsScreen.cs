@@ -119,7 +119,7 @@ namespace Being
         public override void Draw(GameTime gameTime)
         {
             // Fetch the sprite batch
-            SpriteBatch graphicsDevice = ScreenManager.SpriteBatch;
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             // position / font.LineSpacing is the "current" line
             int currentLine = (int)(position / font.LineSpacing);
@@ -134,10 +134,10 @@ namespace Being
             float offset = position - (currentLine * font.LineSpacing);
 
             // start the spriteBatch
-            graphicsDevice.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             // The background is left out while the screen transitions on.
             if (ScreenState != ScreenState.TransitionOn)
-                graphicsDevice.Draw(background, Vector2.Zero, new Color(255, 255, 255, (int)TransitionAlpha));
+                spriteBatch.Draw(background, Vector2.Zero, new Color(255, 255, 255, (int)TransitionAlpha));
 
 
             // draw all the visible lines
@@ -145,7 +145,7 @@ namespace Being
             {
                 // Each line is centered on x 640 via the MeasureString/2 origin. The current line
                 // sits at y 720 and earlier lines stack above it, one LineSpacing apart.
-                graphicsDevice.DrawString(
+                spriteBatch.DrawString(
                     font,
                     lines[i].text,
                     new Vector2(640, 720 - ((currentLine - i) * font.LineSpacing) - offset),
@@ -158,7 +158,7 @@ namespace Being
             }
 
             // end the spriteBatch, and we're done
-            graphicsDevice.End();
+            spriteBatch.End();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

@@ -40,9 +40,9 @@ namespace Being
         }
 
         // add data to the conversation
-        public void AddData(string s, string t)
+        public void AddData(string speaker, string text)
         {
-            data.Add(new DialogueData(s, BeingGame.ProcessText(t, TEXT_WIDTH, font)));
+            data.Add(new DialogueData(speaker, BeingGame.ProcessText(text, TEXT_WIDTH, font)));
         }
 
         // returns false when finished

@@ -8,13 +8,10 @@ namespace Being
         public string speaker;
         public string text;
 
-        /// <summary>
-        /// s is the speaker name and t is the line.
-        /// </summary>
-        public DialogueData(string s, string t)
+        public DialogueData(string speaker, string text)
         {
-            speaker = s;
-            text = t;
+            this.speaker = speaker;
+            this.text = text;
         }
     }
 }

@@ -132,10 +132,8 @@ namespace Being
         #region Handle Input
         public override void HandleInput(InputState input)
         {
-            bool controllerConnected = false;
-            // Despite its name, this is true when the controller is disconnected, so unplugging
-            // the pad opens the pause menu.
-            controllerConnected = !input.CurrentGamePadStates[(int)BeingGlobals.playerIndex].IsConnected;
+            // Unplugging the pad opens the pause menu.
+            bool controllerDisconnected = !input.CurrentGamePadStates[(int)BeingGlobals.playerIndex].IsConnected;
 
             if (input.IsNewButtonPress(Buttons.Back,
 													playerIndex) ||
@@ -143,13 +141,13 @@ namespace Being
 													playerIndex) ||
 				input.IsNewKeyPress(Keys.Escape,
 													playerIndex) ||
-													controllerConnected)
+													controllerDisconnected)
             {
                 PauseMenuScreen pauseMenuScreen = new PauseMenuScreen();
-                pauseMenuScreen.Resume += delegate(object a, EventArgs b) { gameLevel.Player.ResetInput(); };
-                pauseMenuScreen.Quit += delegate(object a, EventArgs b) { ExitScreen(); };
+                pauseMenuScreen.Resume += delegate(object sender, EventArgs e) { gameLevel.Player.ResetInput(); };
+                pauseMenuScreen.Quit += delegate(object sender, EventArgs e) { ExitScreen(); };
                 // Reset restarts the current level and clears held input so no press carries over.
-                pauseMenuScreen.Reset += delegate(object a, EventArgs b) { gameLevel.ResetLevel(); gameLevel.Player.ResetInput(); };
+                pauseMenuScreen.Reset += delegate(object sender, EventArgs e) { gameLevel.ResetLevel(); gameLevel.Player.ResetInput(); };
                 this.ScreenManager.AddScreen(pauseMenuScreen);
             }
         }

@@ -49,11 +49,11 @@ namespace Being
                 guy.velocity.X = guy.facingRight ? GRENADEGUY_WALK_VELOCITY : -GRENADEGUY_WALK_VELOCITY;
 
                 //throw when the player is near, in front and in sight
-                Vector2 player = guy.gameLevel.Player.Position;
-                if (Math.Abs(guy.Position.Y - player.Y) < 160
-                 && Math.Abs(guy.Position.X - player.X) < 320
-                 && ((guy.facingRight && guy.Position.X <= player.X) || (!guy.facingRight && guy.Position.X >= player.X))
-                 && !guy.gameLevel.TestRay(guy.Position, player, (Bounds)COLLISION_ALL)
+                Vector2 playerPosition = guy.gameLevel.Player.Position;
+                if (Math.Abs(guy.Position.Y - playerPosition.Y) < 160
+                 && Math.Abs(guy.Position.X - playerPosition.X) < 320
+                 && ((guy.facingRight && guy.Position.X <= playerPosition.X) || (!guy.facingRight && guy.Position.X >= playerPosition.X))
+                 && !guy.gameLevel.TestRay(guy.Position, playerPosition, (Bounds)COLLISION_ALL)
                  && guy.GetGrenade() != null)
                 {
                     return "ThrowGrenade";

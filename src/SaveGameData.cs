@@ -75,11 +75,11 @@ namespace Being
         /// <summary>
         /// Checks for the existance of a list item.
         /// </summary>
-        public bool this[string index]
+        public bool this[string flag]
         {
             get
             {
-                return data.Contains(index);
+                return data.Contains(flag);
             }
             set
             {
@@ -88,16 +88,16 @@ namespace Being
                 {
                     if (value == true)
                     {
-                        if (!data.Contains(index))
+                        if (!data.Contains(flag))
                         {
-                            data.Add(index);
+                            data.Add(flag);
                         }
                     }
                     else
                     {
-                        if (data.Contains(index))
+                        if (data.Contains(flag))
                         {
-                            data.Remove(index);
+                            data.Remove(flag);
                         }
                     }
                 }

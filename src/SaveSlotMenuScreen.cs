@@ -24,7 +24,7 @@ namespace Being
         public event SlotEventHandler SlotSelected;
 
         /// <summary>
-        /// Slot waiting for overwrite confirmation, read by mb_OK.
+        /// Slot waiting for overwrite confirmation, read by messageBox_OK.
         /// </summary>
         int slot;
         bool loadGame;
@@ -88,7 +88,7 @@ namespace Being
                 MessageBoxScreen messageBox = new MessageBoxScreen("This will overwrite the old data.\n" +
                                                                    "Do you want to continue?");
 
-                messageBox.OK += new EventHandler(mb_OK);
+                messageBox.OK += new EventHandler(messageBox_OK);
 
                 slot = slotNumber;
                 ScreenManager.AddScreen(messageBox);
@@ -100,7 +100,7 @@ namespace Being
             ExitScreen();
         }
 
-        void mb_OK(object sender, EventArgs e)
+        void messageBox_OK(object sender, EventArgs e)
         {
             // Old data is erased before SlotSelected fires, so handlers see an empty slot.
             BeingGlobals.saveGameData.Erase(slot);
@@ -143,9 +143,6 @@ namespace Being
         {
             Vector2 position = Position;
 
-            // Make the menu slide into place during transitions
-            float transitionOffset = TransitionPosition;
-
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 4 / 5);
 
             // Draw each menu entry in turn.
@@ -155,11 +152,11 @@ namespace Being
             {
                 // Entries leave one after another; the last entry starts moving first, each
                 // entry's delay shrinking by half the transition over the count.
-                float cc = MathHelper.Clamp((transitionOffset - 0.5f * (MenuEntries.Count - i - 1) / MenuEntries.Count) / .5f, 0, 1);
+                float transitionOffset = MathHelper.Clamp((TransitionPosition - 0.5f * (MenuEntries.Count - i - 1) / MenuEntries.Count) / .5f, 0, 1);
 
                 // Even entries slide off to the left, odd ones off to the right of a 1280-wide
                 // screen.
-                position.X = MathHelper.Lerp(Position.X, i % 2 == 0 ? -250 : 1280 + 250, cc);
+                position.X = MathHelper.Lerp(Position.X, i % 2 == 0 ? -250 : 1280 + 250, transitionOffset);
 
                 MenuEntry menuEntry = MenuEntries[i];
 

@@ -10,24 +10,24 @@ namespace Being.Scripts
             // The indexer read needs "_friend1" to already exist in saveGameData.
             if (!BeingGlobals.saveGameData["_friend1"])
             {
-                Dialogue FriendIntro = new Dialogue();
-                FriendIntro.AddData("Buddy", "Hey Being!  Thanks for coming to rescue me.  Grab this magical star and go stop Zargon.");
+                Dialogue friendIntro = new Dialogue();
+                friendIntro.AddData("Buddy", "Hey Being!  Thanks for coming to rescue me.  Grab this magical star and go stop Zargon.");
 
-                Friend OldFriend = new Friend(BeingGlobals.ContentManager, 1);
+                Friend friend = new Friend(BeingGlobals.ContentManager, 1);
                 // Tile coordinates times a 64-unit tile plus an offset: (13*64+7, 3*64+12) = (839,
                 // 204).
-                OldFriend.Position = new Microsoft.Xna.Framework.Vector2(13 * 64 + 7, 3 * 64 + 12);
-                OldFriend.Dialogue = FriendIntro;
-                OldFriend.FacingRight = false;
+                friend.Position = new Microsoft.Xna.Framework.Vector2(13 * 64 + 7, 3 * 64 + 12);
+                friend.Dialogue = friendIntro;
+                friend.FacingRight = false;
 
-                Star FinalStar = new Star(BeingGlobals.ContentManager, 1);
-                FinalStar.Lit = true;
+                Star star = new Star(BeingGlobals.ContentManager, 1);
+                star.Lit = true;
                 // (19*64+30, 2*64+56) = (1246, 184).
-                FinalStar.Position = new Microsoft.Xna.Framework.Vector2(19 * 64 + 30, 2 * 64 + 56);
-                FinalStar.Collide = true;
+                star.Position = new Microsoft.Xna.Framework.Vector2(19 * 64 + 30, 2 * 64 + 56);
+                star.Collide = true;
 
-                gameLevel.Actors.Add(OldFriend);
-                gameLevel.Actors.Add(FinalStar);
+                gameLevel.Actors.Add(friend);
+                gameLevel.Actors.Add(star);
 
                 // The new actors go in after loading, so the list is sorted again to keep the draw
                 // order.
