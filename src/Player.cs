@@ -233,7 +233,7 @@ namespace Being
 
         public override void Reset()
         {
-            health = 3;
+            health = PLAYER_MAXIMUM_HEALTH;
 
             redKeys = greenKeys = blueKeys = 0;
 
@@ -302,8 +302,8 @@ namespace Being
             targetVelocity = leftStick.Left.X * PLAYER_MAX_RUN_VELOCITY;
 
             // Set free look offset.  This should scale the thumbstick values based off of the current "max look X/Y"
-            freeLookOffset.X = ((float)gamepadState.ThumbSticks.Right.X) * PLAYER_MAX_CAMERA_LOOK_X;
-            freeLookOffset.Y = ((float)-gamepadState.ThumbSticks.Right.Y) * PLAYER_MAX_CAMERA_LOOK_Y;
+            freeLookOffset.X = gamepadState.ThumbSticks.Right.X * PLAYER_MAX_CAMERA_LOOK_X;
+            freeLookOffset.Y = -gamepadState.ThumbSticks.Right.Y * PLAYER_MAX_CAMERA_LOOK_Y;
 
             // Alternatively use the directional pad.
             if (gamepadState.IsButtonDown(Buttons.DPadLeft))
@@ -1009,8 +1009,8 @@ namespace Being
             public override string Execute(GameTime gameTime)
             {
                 // The running animation speeds up with horizontal speed and plays at normal rate
-                // at the full 5.0.
-                playerActor.SetAnimationSpeedScale(Math.Abs(playerActor.velocity.X) / 5.0f);
+                // at the full run speed.
+                playerActor.SetAnimationSpeedScale(Math.Abs(playerActor.velocity.X) / PLAYER_MAX_RUN_VELOCITY);
                 return base.Execute(gameTime);
             }
         }

@@ -41,7 +41,7 @@ namespace Being.Scripts
             data.StopPosition = new Vector2(930, 800); 
             data.IsPlatform = true;
             data.PlatformWidth = 4;
-            data.CollisionGroup = 4;
+            data.CollisionGroup = (int)CollisionGroup.World;
             platform = new MovingPlatform(data, BeingGlobals.ContentManager);
             platform.SetActorData(data);
             platform.HitStart += new EventHandler(platform_EndPoint);

@@ -35,7 +35,7 @@ namespace Being.Scripts
             PlatformData newData = new PlatformData();
             // Both platforms start at velocity 0, so they move only after a switch is pushed to
             // the right.
-            newData.CollisionGroup = 4;
+            newData.CollisionGroup = (int)CollisionGroup.World;
             newData.IsPlatform = true;
             newData.PlatformVelocity = 0.0f;
             newData.PlatformWidth = 4;
@@ -51,7 +51,7 @@ namespace Being.Scripts
             this.gameLevel.Actors.Add(this.platform);
 
             PlatformData returnData = new PlatformData();
-            returnData.CollisionGroup = 4;
+            returnData.CollisionGroup = (int)CollisionGroup.World;
             returnData.IsPlatform = true;
             returnData.PlatformVelocity = 0.0f;
             returnData.PlatformWidth = 4;

@@ -25,7 +25,7 @@ namespace Being.Scripts
             bool star3 = BeingGlobals.saveGameData["_friend3"];
 
             DoorData data = new DoorData();
-            data.CollisionGroup = 8;
+            data.CollisionGroup = (int)CollisionGroup.Group4;
             data.ExitName = "final1";
             data.Position = new Vector2(2752, 963);
             data.FacingRight = true;
